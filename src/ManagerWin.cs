@@ -79,9 +79,9 @@ public partial class ManagerWin : Form
         }
         catch
         {
-            // Releases the half-built form before rethrowing, so show() does not reuse a broken
-            // instance.
-            base.Dispose(true);
+            // Releases the half-built form through the override, which clears instanceExists, before
+            // rethrowing, so show() does not reuse a broken instance.
+            Dispose(true);
             throw;
         }
     }

@@ -34,11 +34,12 @@ internal partial class Module1
     [FixedAddressValueType]
     internal static b.Progress.State perProcessProgress;
 
+    // void*, as ga and fz: Mono can't JIT a field typed as a pointer to a function pointer.
     [FixedAddressValueType]
-    internal static unsafe delegate*<void>* __onexitbegin_app_domain;
+    internal static unsafe void* __onexitbegin_app_domain;
 
     [FixedAddressValueType]
-    internal static unsafe delegate*<void>* __onexitend_app_domain;
+    internal static unsafe void* __onexitend_app_domain;
 
     [FixedAddressValueType]
     internal static uint __exit_list_size_app_domain;
@@ -52,7 +53,7 @@ internal partial class Module1
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError = true)]
+    [DllImport("msvcr90.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "_amsg_exit", SetLastError = true)]
     public unsafe static extern void _amsg_exit(int p0);
 
     [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
@@ -61,52 +62,47 @@ internal partial class Module1
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    [DllImport("", CallingConvention = CallingConvention.StdCall, EntryPoint = "", SetLastError = true)]
+    [DllImport("kernel32.dll", CallingConvention = CallingConvention.StdCall, EntryPoint = "Sleep", SetLastError = true)]
     public unsafe static extern void Sleep(uint p0);
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError = true)]
-    public unsafe static extern void ThrowModuleLoadException(string p0, Exception p1);
+    public unsafe static partial void ThrowModuleLoadException(string p0, Exception p1);
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError = true)]
-    public unsafe static extern void ThrowModuleLoadException(string p0);
+    public unsafe static partial void ThrowModuleLoadException(string p0);
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError = true)]
-    public unsafe static extern void ThrowModuleLoadFailure();
+    public unsafe static partial void ThrowModuleLoadFailure();
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError = true)]
-    public unsafe static extern void ThrowNestedModuleLoadException(Exception p0, Exception p1);
+    public unsafe static partial void ThrowNestedModuleLoadException(Exception p0, Exception p1);
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError = true)]
-    public unsafe static extern void RegisterModuleUninitializer(EventHandler p0);
+    public unsafe static partial void RegisterModuleUninitializer(EventHandler p0);
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError = true)]
+    [DllImport("msvcr90.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "_cexit", SetLastError = true)]
     public unsafe static extern void _cexit();
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError = true)]
+    [DllImport("msvcr90.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "?terminate@@YAXXZ", SetLastError = true)]
     public unsafe static extern void terminate();
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError = true)]
+    [DllImport("msvcr90.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "__FrameUnwindFilter", SetLastError = true)]
     public unsafe static extern int __FrameUnwindFilter(_EXCEPTION_POINTERS* p0);
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    [DllImport("", CallingConvention = CallingConvention.StdCall, EntryPoint = "", SetLastError = true)]
+    [DllImport("user32.dll", CallingConvention = CallingConvention.StdCall, EntryPoint = "SendMessageW", SetLastError = true)]
     public unsafe static extern int SendMessageW(HWND__* p0, uint p1, uint p2, int p3);
 
     [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
@@ -120,50 +116,50 @@ internal partial class Module1
 
     [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    public unsafe static extern void ConfigStringSetData(cfg_string* p0, foobar2000_io.stream_reader* p1, uint p2, foobar2000_io.abort_callback* p3);
+    public unsafe static partial void ConfigStringSetData(cfg_string* p0, foobar2000_io.stream_reader* p1, uint p2, foobar2000_io.abort_callback* p3);
 
     [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    public unsafe static extern void ConfigStringGetData(cfg_string* p0, foobar2000_io.stream_writer* p1, foobar2000_io.abort_callback* p2);
+    public unsafe static partial void ConfigStringGetData(cfg_string* p0, foobar2000_io.stream_writer* p1, foobar2000_io.abort_callback* p2);
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    [DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "", SetLastError = true)]
+    [DllImport("msvcr90.dll", CallingConvention = CallingConvention.ThisCall, EntryPoint = "??0exception@std@@QAE@ABQBDH@Z", SetLastError = true)]
     public unsafe static extern std.exception* ConstructException(std.exception* p0, sbyte** p1, int p2);
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    [DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "", SetLastError = true)]
+    [DllImport("msvcr90.dll", CallingConvention = CallingConvention.ThisCall, EntryPoint = "??1exception@std@@UAE@XZ", SetLastError = true)]
     public unsafe static extern void DestructException(std.exception* p0);
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    [DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "", SetLastError = true)]
+    [DllImport("msvcr90.dll", CallingConvention = CallingConvention.ThisCall, EntryPoint = "?what@exception@std@@UBEPBDXZ", SetLastError = true)]
     public unsafe static extern sbyte* ExceptionWhat(std.exception* p0);
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    [DllImport("", CallingConvention = CallingConvention.ThisCall, EntryPoint = "", SetLastError = true)]
+    [DllImport("msvcr90.dll", CallingConvention = CallingConvention.ThisCall, EntryPoint = "??0exception@std@@QAE@ABV01@@Z", SetLastError = true)]
     public unsafe static extern std.exception* ConstructException(std.exception* p0, std.exception* p1);
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError = true)]
+    [DllImport("msvcr90.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "free", SetLastError = true)]
     public unsafe static extern void free(void* p0);
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError = true)]
+    [DllImport("msvcr90.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "malloc", SetLastError = true)]
     public unsafe static extern void* malloc(uint p0);
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError = true)]
+    [DllImport("msvcr90.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "_expand", SetLastError = true)]
     public unsafe static extern void* _expand(void* p0, uint p1);
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError = true)]
+    [DllImport("msvcr90.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "realloc", SetLastError = true)]
     public unsafe static extern void* realloc(void* p0, uint p1);
 
     [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
@@ -189,7 +185,7 @@ internal partial class Module1
     [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
     [return: MarshalAs(UnmanagedType.U1)]
     [SuppressUnmanagedCodeSecurity]
-    public unsafe static extern bool TryCreateService(ay* p0, void* p1, uint p2);
+    public unsafe static partial bool TryCreateService(ay* p0, void* p1, uint p2);
 
     [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
@@ -201,32 +197,32 @@ internal partial class Module1
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    [DllImport("", CallingConvention = CallingConvention.StdCall, EntryPoint = "", SetLastError = true)]
+    [DllImport("msvcr90.dll", CallingConvention = CallingConvention.StdCall, EntryPoint = "_CxxThrowException", SetLastError = true)]
     public unsafe static extern void _CxxThrowException(void* p0, _s__ThrowInfo* p1);
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    [DllImport("", CallingConvention = CallingConvention.StdCall, EntryPoint = "", SetLastError = true)]
+    [DllImport("user32.dll", CallingConvention = CallingConvention.StdCall, EntryPoint = "SetParent", SetLastError = true)]
     public unsafe static extern HWND__* SetParent(HWND__* p0, HWND__* p1);
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    [DllImport("", CallingConvention = CallingConvention.StdCall, EntryPoint = "", SetLastError = true)]
+    [DllImport("user32.dll", CallingConvention = CallingConvention.StdCall, EntryPoint = "GetWindowLongW", SetLastError = true)]
     public unsafe static extern int GetWindowLongW(HWND__* p0, int p1);
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    [DllImport("", CallingConvention = CallingConvention.StdCall, EntryPoint = "", SetLastError = true)]
+    [DllImport("user32.dll", CallingConvention = CallingConvention.StdCall, EntryPoint = "SetWindowLongW", SetLastError = true)]
     public unsafe static extern int SetWindowLongW(HWND__* p0, int p1, int p2);
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError = true)]
+    [DllImport("msvcr90.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "??2@YAPAXI@Z", SetLastError = true)]
     public unsafe static extern void* @new(uint p0);
 
     [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    public unsafe static extern void PlaylistManagerSetActive(playlist_manager* p0, uint p1);
+    public unsafe static partial void PlaylistManagerSetActive(playlist_manager* p0, uint p1);
 
     [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
     [return: MarshalAs(UnmanagedType.U1)]
@@ -235,19 +231,95 @@ internal partial class Module1
 
     [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    public unsafe static extern uint PlaylistManagerGetItemCount(playlist_manager* p0, uint p1);
+    public unsafe static partial uint PlaylistManagerGetItemCount(playlist_manager* p0, uint p1);
 
     [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    public unsafe static extern void PlaylistManagerQueueRemoveMask(playlist_manager* p0, bit_array_var* p1);
+    public unsafe static partial void PlaylistManagerQueueRemoveMask(playlist_manager* p0, bit_array_var* p1);
 
     [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    public unsafe static extern uint PlaylistManagerQueueGetCount(playlist_manager* p0);
+    public unsafe static partial uint PlaylistManagerQueueGetCount(playlist_manager* p0);
 
     [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    public unsafe static extern void PlaylistManagerSetFocus(playlist_manager* p0, uint p1, uint p2, [MarshalAs(UnmanagedType.U1)] bool p3);
+    public unsafe static partial void PlaylistManagerSetFocus(playlist_manager* p0, uint p1, uint p2, [MarshalAs(UnmanagedType.U1)] bool p3);
+
+    [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+    [SuppressUnmanagedCodeSecurity]
+    public unsafe static partial c.foobar2000_client_impl* foobar2000_get_interface(foobar2000_api* p0, void* p1);
+
+    [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+    [SuppressUnmanagedCodeSecurity]
+    public unsafe static partial void ConstructServiceFactory(service_factory_base* p0, _GUID* p1);
+
+    [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+    [SuppressUnmanagedCodeSecurity]
+    public unsafe static partial void ConstructConfigString(cfg_string* p0, _GUID* p1, sbyte* p2);
+
+    [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+    [SuppressUnmanagedCodeSecurity]
+    public unsafe static partial void ConstructConfigInt(cfg_int* p0, _GUID* p1, int p2);
+
+    [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+    [SuppressUnmanagedCodeSecurity]
+    public unsafe static partial void ConstructBitTable(bit_array_bittable* p0, uint p1);
+
+    [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+    [SuppressUnmanagedCodeSecurity]
+    public unsafe static partial void PlaylistManagerQueueGetContents(playlist_manager* p0, pfc.w* p1);
+
+    [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+    [SuppressUnmanagedCodeSecurity]
+    public unsafe static partial void PlaylistManagerQueueFlush(playlist_manager* p0);
+
+    [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+    [SuppressUnmanagedCodeSecurity]
+    public unsafe static partial uint PlaylistManagerGetActivePlaylist(playlist_manager* p0);
+
+    [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+    [return: MarshalAs(UnmanagedType.U1)]
+    [SuppressUnmanagedCodeSecurity]
+    public unsafe static partial bool PlaylistManagerGetPlayingItemLocation(playlist_manager* p0, uint* p1, uint* p2);
+
+    [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+    [return: MarshalAs(UnmanagedType.U1)]
+    [SuppressUnmanagedCodeSecurity]
+    public unsafe static partial bool PlaylistManagerIsItemSelected(playlist_manager* p0, uint p1, uint p2);
+
+    [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+    [SuppressUnmanagedCodeSecurity]
+    public unsafe static partial metadb_handle* PlaylistManagerGetItemHandle(playlist_manager* p0, uint p1, uint p2);
+
+    [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+    [SuppressUnmanagedCodeSecurity]
+    public unsafe static partial uint PlaylistManagerInsertItem(playlist_manager* p0, uint p1, uint p2, metadb_handle* p3);
+
+    [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+    [SuppressUnmanagedCodeSecurity]
+    public unsafe static partial void PlaylistManagerReorderItems(playlist_manager* p0, uint p1, uint* p2, uint p3);
+
+    [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+    [SuppressUnmanagedCodeSecurity]
+    public unsafe static partial void PlaylistManagerSetSelection(playlist_manager* p0, uint p1, bit_array_var* p2, bit_array_var* p3);
+
+    [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+    [return: MarshalAs(UnmanagedType.U1)]
+    [SuppressUnmanagedCodeSecurity]
+    public unsafe static partial bool PlaybackControlIsPlaying(playback_control* p0);
+
+    [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+    [SuppressUnmanagedCodeSecurity]
+    public unsafe static partial void PlaybackControlStart(playback_control* p0);
+
+    [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+    [return: MarshalAs(UnmanagedType.U1)]
+    [SuppressUnmanagedCodeSecurity]
+    public unsafe static partial bool TitleformatCompilerCompile(titleformat_compiler* p0, ay* p1, sbyte* p2);
+
+    [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
+    [SuppressUnmanagedCodeSecurity]
+    public unsafe static partial void MetadbHandleFormatTitle(metadb_handle* p0, pfc.string_base* p1, titleformat_object* p2);
 
     [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
@@ -255,7 +327,7 @@ internal partial class Module1
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError = true)]
+    [DllImport("msvcr90.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "??_V@YAXPAX@Z", SetLastError = true)]
     public unsafe static extern void DeleteArray(void* p0);
 
     [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
@@ -264,58 +336,58 @@ internal partial class Module1
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError = true)]
+    [DllImport("msvcr90.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "??3@YAXPAX@Z", SetLastError = true)]
     public unsafe static extern void delete(void* p0);
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError = true)]
+    [DllImport("msvcr90.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "__CxxUnregisterExceptionObject", SetLastError = true)]
     public unsafe static extern void __CxxUnregisterExceptionObject(void* p0, int p1);
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError = true)]
+    [DllImport("msvcr90.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "__CxxQueryExceptionSize", SetLastError = true)]
     public unsafe static extern int __CxxQueryExceptionSize();
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError = true)]
+    [DllImport("msvcr90.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "__CxxDetectRethrow", SetLastError = true)]
     public unsafe static extern int __CxxDetectRethrow(void* p0);
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError = true)]
+    [DllImport("msvcr90.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "__CxxRegisterExceptionObject", SetLastError = true)]
     public unsafe static extern int __CxxRegisterExceptionObject(void* p0, void* p1);
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    [DllImport("", CallingConvention = CallingConvention.Cdecl, EntryPoint = "", SetLastError = true)]
+    [DllImport("msvcr90.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "__CxxExceptionFilter", SetLastError = true)]
     public unsafe static extern int __CxxExceptionFilter(void* p0, void* p1, int p2, void* p3);
 
     [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    public unsafe static extern void ReadObject(foobar2000_io.stream_reader* p0, void* p1, uint p2, foobar2000_io.abort_callback* p3);
+    public unsafe static partial void ReadObject(foobar2000_io.stream_reader* p0, void* p1, uint p2, foobar2000_io.abort_callback* p3);
 
     [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    public unsafe static extern ulong SkipBytes(foobar2000_io.stream_reader* p0, ulong p1, foobar2000_io.abort_callback* p2);
+    public unsafe static partial ulong SkipBytes(foobar2000_io.stream_reader* p0, ulong p1, foobar2000_io.abort_callback* p2);
 
     [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    public unsafe static extern void SkipObject(foobar2000_io.stream_reader* p0, ulong p1, foobar2000_io.abort_callback* p2);
+    public unsafe static partial void SkipObject(foobar2000_io.stream_reader* p0, ulong p1, foobar2000_io.abort_callback* p2);
 
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    [DllImport("", CallingConvention = CallingConvention.StdCall, EntryPoint = "", SetLastError = true)]
+    [DllImport("ole32.dll", CallingConvention = CallingConvention.StdCall, EntryPoint = "CoInitializeEx", SetLastError = true)]
     public unsafe static extern int CoInitializeEx(void* p0, uint p1);
 
     [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    public unsafe static extern void ReadConfiguration(foobar2000_io.stream_reader* p0, foobar2000_io.abort_callback* p1);
+    public unsafe static partial void ReadConfiguration(foobar2000_io.stream_reader* p0, foobar2000_io.abort_callback* p1);
 
     [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    public unsafe static extern void WriteConfiguration(foobar2000_io.stream_writer* p0, foobar2000_io.abort_callback* p1);
+    public unsafe static partial void WriteConfiguration(foobar2000_io.stream_writer* p0, foobar2000_io.abort_callback* p1);
 
     /// <summary>
     /// Returns true when __native_dllmain_reason is uint.MaxValue, or when __native_vcclrit_reason
