@@ -154,9 +154,11 @@ internal partial class Module1
         }
         else
         {
-            for (int k = 0; k < selected.Count; k++)
+            // The handles are taken before inserting, which shifts the items of the same playlist.
+            List<IntPtr> handles = selected.ConvertAll(i => (IntPtr)PlaylistManagerGetItemHandle(playlists, active, i));
+            for (int k = 0; k < handles.Count; k++)
             {
-                PlaylistManagerInsertItem(playlists, playlist, first + (uint)k, PlaylistManagerGetItemHandle(playlists, active, selected[k]));
+                PlaylistManagerInsertItem(playlists, playlist, first + (uint)k, (metadb_handle*)handles[k]);
             }
         }
         if (settings.GetValue(settings.focusFiles) != 0 && selected.Count != 0)

@@ -75,10 +75,12 @@ internal sealed unsafe class MainWindow : Form
 
     private void ShowPreferences()
     {
-        Form window = new Form { Text = "Preferences", ClientSize = new Size(520, 360) };
+        Form window = new Form { Text = "Preferences" };
         queuemanager_preferences_page* page = Host.Service<queuemanager_preferences_page>(preferences_page.class_guid);
         HWND__* pageWindow = Module1.CreatePreferencesPage(page, (HWND__*)window.Handle);
-        Embed((Form)Control.FromHandle((IntPtr)pageWindow), window);
+        Form pageForm = (Form)Control.FromHandle((IntPtr)pageWindow);
+        window.ClientSize = pageForm.Size;
+        Embed(pageForm, window);
         window.Show(this);
     }
 
