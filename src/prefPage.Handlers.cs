@@ -44,6 +44,10 @@ public partial class prefPage
 
     private unsafe void titleFormat_TextChanged(object sender, EventArgs e)
     {
+        if (this.titleFormat.Text == settings.GetText(settings.titleFormat))
+        {
+            return;
+        }
         settings.SetText(settings.titleFormat, this.titleFormat.Text);
         if (ManagerWin.instanceExists)
         {

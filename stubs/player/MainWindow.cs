@@ -21,7 +21,7 @@ internal sealed unsafe class MainWindow : Form
         this.configPath = configPath;
         Text = "Player";
         ClientSize = new Size(760, 360);
-        FlowLayoutPanel bar = new FlowLayoutPanel { Dock = DockStyle.Top, Height = 32 };
+        FlowLayoutPanel bar = new FlowLayoutPanel { Dock = DockStyle.Top, Height = 32, WrapContents = false };
         bar.Controls.Add(playlistChoice);
         bar.Controls.Add(NewButton("Play", Host.Play));
         bar.Controls.Add(NewButton("Next", Host.Next));
