@@ -40,7 +40,7 @@ public partial class ManagerWin
             {
                 Module1.GetQueueItem(queue, i, &item);
                 Module1.MetadbHandleFormatTitle((metadb_handle*)item.m_handle, (pfc.string_base*)title, (titleformat_object*)*(int*)&script);
-                this.queueList.Items.Add(Module1.convertUTF8toUTF16((sbyte*)*(int*)((nint)title + 4)));
+                this.queueList.Items.Add(Module1.GetStringText(title));
                 Module1.ahg(&item);
             }
             if (selected < count)

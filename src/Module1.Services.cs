@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
-using System.Text;
 using superquick;
 
 /// <summary>
@@ -88,11 +87,7 @@ internal partial class Module1
         uint p_index,
         pfc.string_base* p_out)
     {
-        byte[] name = Encoding.UTF8.GetBytes("Play after current");
-        fixed (byte* data = name)
-        {
-            SetStringText((pfc.er*)p_out, data, (uint)name.Length);
-        }
+        SetStringText((pfc.er*)p_out, "Play after current");
     }
 
     /// <summary>

@@ -1,6 +1,7 @@
 using System;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
+using System.Text;
 using System.Threading;
 
 namespace System.Runtime.CompilerServices
@@ -332,6 +333,22 @@ internal partial class Module1
     internal unsafe static void ahg(t_playback_queue_item* item)
     {
         item->m_handle = 0;
+    }
+
+    /// <summary>pfc's string set from a managed string, in UTF-8.</summary>
+    internal unsafe static void SetStringText(pfc.er* text, string value)
+    {
+        byte[] bytes = Encoding.UTF8.GetBytes(value);
+        fixed (byte* data = bytes)
+        {
+            SetStringText(text, data, (uint)bytes.Length);
+        }
+    }
+
+    /// <summary>The text of a pfc string, whose buffer is at 4.</summary>
+    internal unsafe static string GetStringText(pfc.er* text)
+    {
+        return convertUTF8toUTF16((sbyte*)*(int*)((nint)text + 4));
     }
 
     /// <summary>pfc's string set: the text (its buffer at 4) gets length bytes and a terminator, and

@@ -43,16 +43,12 @@ namespace superquick
         /// <summary>The text is the pfc string 24 bytes into the variable.</summary>
         internal static string GetText(cfg_string* variable)
         {
-            return Module1.convertUTF8toUTF16((sbyte*)*(int*)((nint)variable + 28));
+            return Module1.GetStringText((pfc.er*)((nint)variable + 24));
         }
 
         internal static void SetText(cfg_string* variable, string value)
         {
-            byte[] bytes = Encoding.UTF8.GetBytes(value);
-            fixed (byte* data = bytes)
-            {
-                Module1.SetStringText((pfc.er*)((nint)variable + 24), data, (uint)bytes.Length);
-            }
+            Module1.SetStringText((pfc.er*)((nint)variable + 24), value);
         }
 
         internal static int GetValue(cfg_int* variable)

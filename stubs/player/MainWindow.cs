@@ -111,7 +111,7 @@ internal sealed unsafe class MainWindow : Form
         try
         {
             Module1.ContextMenuGetItemName(item, index, (pfc.string_base*)name);
-            return Module1.convertUTF8toUTF16((sbyte*)*(int*)((nint)name + 4));
+            return Module1.GetStringText(name);
         }
         finally
         {

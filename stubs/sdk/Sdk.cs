@@ -3,7 +3,6 @@
 // the load entry hands over, and calls the player's services through the operations the player fills.
 using System;
 using System.IO;
-using System.Text;
 using System.Threading;
 
 internal partial class Module1
@@ -304,10 +303,6 @@ internal partial class Module1
 
     public unsafe static partial void MetadbHandleFormatTitle(metadb_handle* p0, pfc.string_base* p1, titleformat_object* p2)
     {
-        byte[] text = Encoding.UTF8.GetBytes(((delegate*<metadb_handle*, titleformat_object*, string>)p0->format_title)(p0, p2));
-        fixed (byte* data = text)
-        {
-            SetStringText((pfc.er*)p1, data, (uint)text.Length);
-        }
+        SetStringText((pfc.er*)p1, ((delegate*<metadb_handle*, titleformat_object*, string>)p0->format_title)(p0, p2));
     }
 }
