@@ -111,6 +111,9 @@ public unsafe class PanelTests
             settings.SetValue(settings.borderStyle, 99);
             Assert.ThrowsAny<Exception>(() => Module1.CreatePanelWindow(null, (HWND__*)host.Handle, null, null));
             Assert.True(Module1.IsPanelAvailable(null, null));
+            settings.SetValue(settings.borderStyle, 2);
+            Assert.True(Module1.CreatePanelWindow(null, (HWND__*)host.Handle, null, null) == Module1.GetPanelWindow(null));
+            Module1.DestroyPanelWindow(null);
         }
     }
 }
